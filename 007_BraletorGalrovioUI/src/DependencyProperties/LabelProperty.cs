@@ -1,0 +1,45 @@
+using System.Windows;
+using System.Windows.Input;
+
+namespace Braletor.Galrovio.UI.DependencyProperties
+{
+    /// <summary>
+    /// Attached properties for labels: a command slot and a selected flag.
+    /// </summary>
+    public static class LabelProperty
+    {
+        public static DependencyProperty GotSelected = DependencyProperty.RegisterAttached("GotSelected", typeof (ICommand),
+            typeof (LabelProperty),
+            new PropertyMetadata());
+
+        public static bool GetGotSelected(DependencyObject dependencyObject)
+        {
+            return (bool) dependencyObject.GetValue(IsSelectedProperty);
+        }
+
+        /// <summary>
+        /// Stores the command in GotSelected; the getter above reads IsSelectedProperty instead.
+        /// </summary>
+        public static void SetGotSelected(DependencyObject dependencyObject, ICommand command)
+        {
+            dependencyObject.SetValue(GotSelected, command);
+        }
+
+        /// <summary>
+        /// Defaults to false, so a label counts as unselected until it is set explicitly.
+        /// </summary>
+        public static DependencyProperty IsSelectedProperty =
+            DependencyProperty.RegisterAttached("IsSelected", typeof (bool), typeof (LabelProperty),
+                new UIPropertyMetadata(false));
+
+        public static bool GetIsSelected(DependencyObject dependencyObject)
+        {
+            return (bool) dependencyObject.GetValue(IsSelectedProperty);
+        }
+
+        public static void SetIsSelected(DependencyObject dependencyObject, bool selected)
+        {
+            dependencyObject.SetValue(IsSelectedProperty, selected);
+        }
+    }
+}

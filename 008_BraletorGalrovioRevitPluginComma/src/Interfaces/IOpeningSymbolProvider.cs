@@ -1,0 +1,21 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using Braletor.Galrovio.Core.Folders;
+using Braletor.Galrovio.Revit.Plugin.Commands.DataManipulators;
+using Braletor.Galrovio.Revit.Plugin.Commands.Enums;
+using Braletor.Galrovio.Revit.Plugin.SeldelixObject;
+using Braletor.Revit.RevitUtils.Families;
+using Braletor.Revit.RevitUtils.Views;
+
+namespace Braletor.Galrovio.Revit.Plugin.Commands.Interfaces
+{
+    internal interface IOpeningSymbolProvider
+    {
+        /// <summary>
+        /// Tells whether GenerateOpeningSymbol can supply a symbol for this host and shape.
+        /// </summary>
+        bool CanGenerateOpeningSymbol(Autodesk.Revit.DB.Element hostingElement, OpeningShapes openingShape);
+
+        FamilySymbol GenerateOpeningSymbol(Autodesk.Revit.DB.Element hostingElement, OpeningShapes openingShape);
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+
+namespace Braletor.Galrovio.Revit.Plugin.Commands.Annotations
+{
+    /// <summary>
+    /// Bit flags: UpdatedContent includes the ModifyExistingContent bit, so testing for
+    /// modification also matches methods that add elements.
+    /// </summary>
+    [Flags]
+    public enum CollectionAccessType
+    {
+        /// <summary>Method does not use or modify content of the collection.</summary>
+        None = 0,
+
+        /// <summary>Method only reads content of the collection but does not modify it.</summary>
+        Read = 1,
+
+        /// <summary>Method can change content of the collection but does not add new elements.</summary>
+        ModifyExistingContent = 2,
+
+        /// <summary>Method can add new elements to the collection.</summary>
+        UpdatedContent = ModifyExistingContent | 4,
+    }
+}
