@@ -1,7 +1,7 @@
 namespace Braletor.Galrovio.UI.FileSystem
 {
 	/// <summary>
-	/// 文件浏览器：the plain view of <see cref="BaseFileBrowser" />; it lists the items and binds the breadcrumb, the operations and the paging.
+	/// The plain view of <see cref="BaseFileBrowser" />; it lists the items and binds the breadcrumb, the operations and the paging.
 	/// </summary>
 	public partial class FileBrowser : BaseFileBrowser
 	{

@@ -147,6 +147,8 @@ namespace FileBrowserExample
             {
                 MovePath(source, Path.Combine(targetId.ToString(), Path.GetFileName(source)), overwrite);
             }
+
+            ResetLater();
         });
 
         public Task<ResultWrapper> Rename(FileSystemItem item, string newName) => Rename(item.Id, newName);
@@ -155,6 +157,7 @@ namespace FileBrowserExample
         {
             var path = itemId.ToString();
             MovePath(path, Path.Combine(Path.GetDirectoryName(path), newName), false);
+            ResetLater();
         });
 
         public void Store(DirectoryItem target, string[] filePaths) => Store(target.Id, filePaths);
@@ -281,6 +284,11 @@ namespace FileBrowserExample
 
             return Item(destination);
         }
+
+        /// <summary>
+        /// Ids are paths, but the browser keeps a renamed or moved item's old id: once the command is done, it reloads.
+        /// </summary>
+        private void ResetLater() => Application.Current.Dispatcher.BeginInvoke(new Action(() => Reset?.Invoke(this, EventArgs.Empty)));
 
         private static void MovePath(string source, string destination, bool overwrite)
         {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Braletor.Galrovio.UI.Controls
 {
     /// <summary>
-    /// 树视图 used by the file browser's directory tree.
+    /// 文件浏览器目录树所用的树视图。
     /// </summary>
     public class AdvancedTreeView : TreeView
     {

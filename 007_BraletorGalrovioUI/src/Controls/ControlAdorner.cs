@@ -6,7 +6,7 @@ using System.Windows.Media;
 namespace Braletor.Galrovio.UI.Controls
 {
     /// <summary>
-    /// 装饰层宿主: an adorner that shows one element over the adorned element's area, stamped
+    /// An adorner that shows one element over the adorned element's area, stamped
     /// with the time it was created.
     /// </summary>
     public class ControlAdorner : Adorner

@@ -5,7 +5,7 @@ using Braletor.Galrovio.UI.Entities;
 namespace Braletor.Galrovio.UI.Controls
 {
     /// <summary>
-    /// 框选矩形: the rubber band of SuperListBox, drawn at Rectangle; a solid border while items
+    /// The rubber band of SuperListBox, drawn at Rectangle; a solid border while items
     /// must lie wholly inside it (Containing), a dashed one while touching it is enough.
     /// </summary>
     public class DragRectangle : FrameworkElement

@@ -7,7 +7,7 @@ using Braletor.Galrovio.UI.Extensions;
 namespace Braletor.Galrovio.UI.Controls
 {
     /// <summary>
-    /// 元素影像: the picture of a dragged item. It stands at Location, follows the cursor by the
+    /// The picture of a dragged item. It stands at Location, follows the cursor by the
     /// distance the cursor moved since the first MousePosition, and RollBack glides it to Location.
     /// </summary>
     public class FrameworkElementImage : FrameworkElement

@@ -5,7 +5,7 @@ using System.Windows.Media;
 namespace Braletor.Galrovio.UI.Controls
 {
     /// <summary>
-    /// 移动提示: the label that follows the cursor while items are dragged, telling how many
+    /// The label that follows the cursor while items are dragged, telling how many
     /// items move and, over a drop target, where to.
     /// </summary>
     public class MoveItemsLabel : Canvas

@@ -5,7 +5,7 @@ using Braletor.Galrovio.UI.Interfaces;
 namespace Braletor.Galrovio.UI.Converters
 {
     /// <summary>
-    /// 默认输入转换器工厂: no property type needs converting by default, so every value passes
+    /// No property type needs converting by default, so every value passes
     /// through GalrovioInputConverter unchanged.
     /// </summary>
     public class GalrovioDefaultInputConverterFactory : IGalrovioConverterFactory

@@ -1,7 +1,7 @@
 namespace Braletor.Galrovio.UI.Entities
 {
     /// <summary>
-    /// 界面事件: the event name and the path of the element it happened on.
+    /// The event name and the path of the element it happened on.
     /// </summary>
     public class EventEntity
     {

@@ -5,7 +5,7 @@ using Braletor.Galrovio.Tools.Logger;
 namespace Braletor.Galrovio.UI.Entities
 {
     /// <summary>
-    /// 可通知属性变化的对象; logging (Error) and the container come from LogObject.
+    /// 可通知属性变化的对象，日志与容器来自 LogObject。
     /// </summary>
     public abstract class ObservableObject : LogObject, INotifyPropertyChanged
     {

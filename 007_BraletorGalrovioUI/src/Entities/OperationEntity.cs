@@ -4,7 +4,7 @@ using Braletor.Galrovio.UI.Interfaces;
 namespace Braletor.Galrovio.UI.Entities
 {
     /// <summary>
-    /// 操作: one toolbar, context-menu or bread-crumb action with its look per state, command,
+    /// One toolbar, context-menu or bread-crumb action with its look per state, command,
     /// optional shortcut and sub-items (non-null sub-items make it a drop-down).
     /// </summary>
     public class OperationEntity : ObservableObject

@@ -5,7 +5,7 @@ using Braletor.Galrovio.UI.Interfaces;
 namespace Braletor.Galrovio.UI.Services
 {
     /// <summary>
-    /// 视图模型缓存: the live view models by Id, held weakly so that closed views are not kept.
+    /// The live view models by Id, held weakly so that closed views are not kept.
     /// </summary>
     public class ViewModelCache
     {

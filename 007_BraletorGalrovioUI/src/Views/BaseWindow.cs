@@ -7,7 +7,7 @@ using Braletor.Galrovio.UI.Utilities;
 namespace Braletor.Galrovio.UI.Views
 {
     /// <summary>
-    /// 窗口基类: a Window whose minimise and maximise/restore title-bar buttons can be hidden, and
+    /// A Window whose minimise and maximise/restore title-bar buttons can be hidden, and
     /// which carries the shared styles (Styles/Styles.xaml).
     /// </summary>
     public class BaseWindow : Window

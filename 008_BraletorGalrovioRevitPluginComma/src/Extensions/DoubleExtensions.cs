@@ -9,7 +9,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Extensions
         /// unit within double.Epsilon of zero throws an ArgumentException.
         /// </summary>
         public static double RoundTo(this double doubleNumber, double unitNumber) => Math.Abs(unitNumber) > double.Epsilon
-                                                                                        ? Math.Ceiling(doubleNumber / unitNumber) * unitNumber
+                                                                                        ? Math.Ceiling(Math.Round(doubleNumber / unitNumber, 9)) * unitNumber
                                                                                         : throw new ArgumentException();
     }
 }

@@ -22,8 +22,8 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Processors
     internal class GeneralOpeningProcessor : RevitContextObject, IGeneralOpeningProcessor
     {
         /// <summary>
-        /// Set by Prepare: a restart that kept the first group (the switch button) with the linked
-        /// option on turns to picking in the linked model, and the next switch turns back.
+        /// Set by Prepare: a restart that kept a first group of buildings (the switch button) with the
+        /// linked option on turns to picking runs in the linked model, and the next switch turns back.
         /// </summary>
         private bool _isSelectingLinkedElements;
 
@@ -68,7 +68,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Processors
         public bool Prepare(OpeningCommandContext commandContext)
         {
             _isSelectingLinkedElements = commandContext.Options.LinkedRevitOptionModel.IsEnabled &&
-                                         !commandContext.IsFirstGroupEmpty && !_isSelectingLinkedElements;
+                                         commandContext.IsBuildingsFirst && !_isSelectingLinkedElements;
             // A kept selection is shown again where the view was.
             commandContext.HighlightFirstGroup();
             commandContext.RestoreView();

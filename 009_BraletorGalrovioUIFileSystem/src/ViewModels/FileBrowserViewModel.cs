@@ -72,7 +72,7 @@ namespace Braletor.Galrovio.UI.FileSystem.ViewModels
         private IOperationService _tagOperationService;
         private DirectoryItem _uploadingDirectory;
         private int _page = 1;
-        private int _pageSize = 30;
+        private int _pageSize = 50;
 
         public override string Name { get; } = "FileBrowserViewModel";
 
@@ -1035,6 +1035,7 @@ namespace Braletor.Galrovio.UI.FileSystem.ViewModels
                 if (_hasMore == value) return;
 
                 _hasMore = value;
+                RefreshShowBottomLine();
                 OnPropertyChanged();
             }
         }

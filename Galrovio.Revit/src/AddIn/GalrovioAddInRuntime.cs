@@ -4,7 +4,7 @@ using Braletor.Galrovio.Core.Interfaces;
 namespace Braletor.Galrovio.Revit.AddIn
 {
     /// <summary>
-    /// 加载项运行时: the folder the add-in was loaded from (assemblies, *.gcd files, bin\&lt;year&gt;, caches).
+    /// The folder the add-in was loaded from (assemblies, *.gcd files, bin\&lt;year&gt;, caches).
     /// </summary>
     public class GalrovioAddInRuntime : IRuntime
     {

@@ -4,7 +4,7 @@ using Autodesk.Revit.UI;
 namespace Braletor.Galrovio.Revit.Interfaces
 {
     /// <summary>
-    /// 外部事件服务: one Revit external event per handler type.
+    /// One Revit external event per handler type.
     /// </summary>
     public interface IExternalEventService
     {

@@ -3,7 +3,7 @@ using Autodesk.Revit.DB;
 namespace Braletor.Galrovio.Revit.Options
 {
     /// <summary>
-    /// 事务选项: the transaction's name and the preprocessor that sees its failures.
+    /// The transaction's name and the preprocessor that sees its failures.
     /// </summary>
     public class TransactionOptions
     {

@@ -5,7 +5,7 @@ using Braletor.Galrovio.Tools.IoC.Interfaces;
 namespace Braletor.Galrovio.Tools.IoC
 {
     /// <summary>
-    /// 简单容器: services by their registered type.
+    /// Holds services by their registered type.
     /// </summary>
     public class SimpleContainer : IContainer
     {

@@ -7,7 +7,7 @@ using Braletor.Galrovio.Tools.Logger.Interfaces;
 namespace Braletor.Galrovio.Tools.Logger
 {
     /// <summary>
-    /// 日志管理: one logger per type, all writing lines to one log file per day.
+    /// One logger per type, all writing lines to one log file per day.
     /// </summary>
     public class LogManager
     {

@@ -5,7 +5,7 @@ using Braletor.Galrovio.Tools.Logger.Interfaces;
 namespace Braletor.Galrovio.Tools.Logger
 {
     /// <summary>
-    /// 带日志的对象: base of the classes that log under their own type and read services from the container.
+    /// Base of the classes that log under their own type and read services from the container.
     /// </summary>
     public abstract class LogObject : ContainerObject
     {

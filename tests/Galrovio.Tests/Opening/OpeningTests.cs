@@ -202,6 +202,21 @@ namespace Galrovio.Tests.Opening
         }
 
         [Fact]
+        public void RoundedSizes_KeepAnExactMultipleAndRoundUpTheRest()
+        {
+            // With 尺寸取整 at 10 mm: 80 mm + 2 x 50 mm is 180 mm already; 105 mm + 2 x 50 mm is 205 mm.
+            _uiDocument.Selection.AddPick(NewPipe(_document, new XYZ(-5, 0, 3), new XYZ(5, 0, 3), 80));
+            _uiDocument.Selection.AddPick(NewPipe(_document, new XYZ(-5, 2, 3), new XYZ(5, 2, 3), 105));
+            _uiDocument.Selection.AddPick(_wall);
+            var options = new OpeningCommandOptions();
+            options.GeneralOpeningSettings.AutoSizeRounding = true;
+
+            Assert.Equal(OpeningSelectionResults.Proceed, RunJob(new OpeningCommandContext(options)));
+
+            Assert.Equal(new[] { 180.0, 210.0 }, Openings().Select(opening => Math.Round(Length(opening, "直径") / Mm, 6)).OrderBy(size => size));
+        }
+
+        [Fact]
         public void RunStoppingShortOfWall_GivesNoOpening()
         {
             var pipe = NewPipe(_document, new XYZ(-5, 0, 3), new XYZ(-1, 0, 3), 100);

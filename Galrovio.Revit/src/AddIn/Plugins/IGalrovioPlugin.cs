@@ -3,7 +3,7 @@ using Braletor.Galrovio.Tools.IoC.Interfaces;
 namespace Braletor.Galrovio.Revit.AddIn.Plugins
 {
     /// <summary>
-    /// 插件: found in the runtime folder and started by the add-in (Initialize, then Begin; End at shutdown).
+    /// A plug-in in the runtime folder, started by the add-in (Initialize, then Begin; End at shutdown).
     /// </summary>
     public interface IGalrovioPlugin
     {
