@@ -95,7 +95,8 @@ namespace Braletor.Galrovio.Revit.Plugin
                     {
                         return Assembly.LoadFrom(assemblyFile)
                             .GetConcreteSubTypesOf(commandType)
-                            .Where(type => type.GetCustomAttributes<Attributes.CADCommandAttribute>().Any());
+                            .Where(type => type.GetCustomAttributes<Attributes.CADCommandAttribute>().Any())
+                            .ToArray();
                     }
                     catch (System.Exception e)
                     {
