@@ -156,9 +156,10 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
             }
             set
             {
-                // Parses with the current culture while the getter formats with the invariant
-                // culture, so a decimal comma may not round-trip.
-                if (double.TryParse(value, out var result))
+                // Parses with the invariant culture, matching the getter's formatting, so the
+                // displayed value round-trips; else with the current culture, as typed there.
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var result)
+                    || double.TryParse(value, out result))
                 {
                     OnePointBreakReservedSpace = Math.Abs(result);
                 }
