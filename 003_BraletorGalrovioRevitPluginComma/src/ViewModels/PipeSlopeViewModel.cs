@@ -459,14 +459,15 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         {
             get
             {
-                // Formatted with the invariant culture, but TryParse below uses the current
-                // culture, so the decimal separator can differ between the two.
+                // Formatted with the invariant culture, and TryParse below tries the same culture
+                // first, so the decimal separator matches between the two.
                 return UniformSlopeValue.ToString(CultureInfo.InvariantCulture);
             }
             set
             {
                 double newValue;
-                if (double.TryParse(value, out newValue))
+                if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out newValue)
+                    || double.TryParse(value, out newValue))
                 {
                     UniformSlopeValue = newValue;
                 }
