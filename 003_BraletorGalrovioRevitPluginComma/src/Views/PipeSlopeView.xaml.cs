@@ -264,10 +264,10 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Views
                     List<DiameterSlopePair> data)
                 {
                     // A diameter already used by another row cancels the edit, keeping diameters
-                    // unique; the current row is excluded by comparing list index with the grid's
-                    // current item index.
+                    // unique; the current row is excluded by comparing list index with the current
+                    // item's list index.
                     if (data.Where(pair => data.IndexOf(pair) !=
-                                           CovariantSlopesDataGrid.Items.IndexOf(CovariantSlopesDataGrid
+                                           data.IndexOf((DiameterSlopePair)CovariantSlopesDataGrid
                                                .CurrentItem))
                         .Select(pair => pair.Diameter)
                         .Contains(newDiameterVal))
