@@ -560,6 +560,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands
             {
                 _window.Loaded -= _window_Loaded;
                 _window.Closing -= _window_Closing;
+                _window = null;
                 CommandExecutionDatas.Clear();
             }
         }
