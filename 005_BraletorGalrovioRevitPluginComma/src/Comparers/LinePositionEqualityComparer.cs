@@ -45,7 +45,13 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Comparers
         {
             XYZ endPoint1 = obj.GetEndPoint(0);
             XYZ endPoint2 = obj.GetEndPoint(1);
-            // The hash text follows the end point order and uses exact coordinates.
+            // With direction included the hash text follows the end point order; otherwise the order
+            // does not matter. Exact coordinates are used.
+            if (!IncludeDirection)
+            {
+                return $"({endPoint1.X},{endPoint1.Y},{endPoint1.Z})".GetHashCode()
+                    ^ $"({endPoint2.X},{endPoint2.Y},{endPoint2.Z})".GetHashCode();
+            }
             return $"({endPoint1.X},{endPoint1.Y},{endPoint1.Z})-({endPoint2.X},{endPoint2.Y},{endPoint2.Z})"
                 .GetHashCode();
         }
