@@ -25,9 +25,8 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Comparers
 
         public int GetHashCode(XYZ obj)
         {
-            // The hash is built from the exact coordinate text.
-            return $"({obj.X},{obj.Y},{obj.Z})"
-                .GetHashCode();
+            // Equality is tolerance based, so all points share one hash and Equals decides.
+            return 0;
         }
     }
 }
