@@ -17,7 +17,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Extensions {
       }
       try {
         return new LinePositionEqualityComparer().Equals(lineInfo1.BeamLineWrapper.Line, lineInfo2.BeamLineWrapper.Line)
-            && new[] {SetComparisonResult.Overlap, SetComparisonResult.Subset}.Contains(lineInfo1.TargetLine.Intersect(lineInfo2.TargetLine));
+            && new[] {SetComparisonResult.Overlap, SetComparisonResult.Subset, SetComparisonResult.Superset, SetComparisonResult.Equal}.Contains(lineInfo1.TargetLine.Intersect(lineInfo2.TargetLine));
       }
       catch (Exception) {
         // A null target line or other failure counts as not mergeable.
@@ -34,7 +34,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Extensions {
       try {
         return new LinePositionEqualityComparer().Equals(lineInfo1.BeamLineWrapper.Line, lineInfo2.BeamLineWrapper.Line)
             && lineInfo1.PlateFaceWrapper.Equals(lineInfo2.PlateFaceWrapper)
-            && new[] {SetComparisonResult.Overlap, SetComparisonResult.Subset}.Contains(lineInfo1.TargetLine.Intersect(lineInfo2.TargetLine));
+            && new[] {SetComparisonResult.Overlap, SetComparisonResult.Subset, SetComparisonResult.Superset, SetComparisonResult.Equal}.Contains(lineInfo1.TargetLine.Intersect(lineInfo2.TargetLine));
       }
       catch (Exception) {
         return false;
