@@ -63,10 +63,9 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Utils
                         :
                         metaFollowData.SourceLine.Direction.CrossProduct(metaFollowData.JustifiedTargetLine.Direction);
                     // The axis passes through the target start point, so the rotation of the
-                    // element matches translationII. The second argument is a direction vector
-                    // used as the end point, which only gives a bound line when that vector
-                    // differs from the start point.
-                    Line axisLine = Line.CreateBound(metaFollowData.SortedTargetLineEndPoints[0], axis);
+                    // element matches translationII. The end point is the start point moved
+                    // along the axis direction.
+                    Line axisLine = Line.CreateBound(metaFollowData.SortedTargetLineEndPoints[0], metaFollowData.SortedTargetLineEndPoints[0].Add(axis));
                     translationII = Transform.CreateRotationAtPoint(axis, theta, metaFollowData.SortedTargetLineEndPoints[0]);
 
                     // The copy is rotated so its orientation follows the target. The base line is
