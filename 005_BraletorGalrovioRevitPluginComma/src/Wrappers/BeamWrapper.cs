@@ -71,7 +71,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Wrappers
                     var baseLineCenter = BaseLine.GetMidPoint();
                     var translate = Transform.CreateTranslation(baseLineCenter);
                     var baseLineJustToZ0 = BaseLine.JustToZ0<Line>();
-                    var angle1 = XYZ.BasisX.AngleTo(baseLineJustToZ0.Direction);
+                    var angle1 = XYZ.BasisX.AngleOnPlaneTo(baseLineJustToZ0.Direction, XYZ.BasisZ);
                     var rotate1 = angle1.IsEqualTo(0) ? Transform.Identity : Transform.CreateRotationAtPoint(XYZ.BasisZ, angle1, baseLineCenter);
                     var angle2 = baseLineJustToZ0.Direction.AngleTo(BaseLine.Direction);
                     // At a tilt of exactly pi the two directions are antiparallel, so their cross

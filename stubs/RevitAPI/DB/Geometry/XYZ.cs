@@ -101,6 +101,14 @@ namespace Autodesk.Revit.DB
             return Math.Atan2(CrossProduct(source).GetLength(), DotProduct(source));
         }
 
+        /// <summary>The angle from this vector to another, both projected to the plane of the normal, in [0, 2pi).</summary>
+        public double AngleOnPlaneTo(XYZ right, XYZ normal)
+        {
+            var unitNormal = normal.Normalize();
+            var angle = Math.Atan2(unitNormal.DotProduct(CrossProduct(right)), DotProduct(right) - DotProduct(unitNormal) * right.DotProduct(unitNormal));
+            return angle < 0 ? angle + 2 * Math.PI : angle;
+        }
+
         public static XYZ operator +(XYZ left, XYZ right) => left.Add(right);
 
         public static XYZ operator -(XYZ left, XYZ right) => left.Subtract(right);
