@@ -100,6 +100,7 @@ namespace Braletor.Galrovio.IPC
                     _hostFaulted = true;
                     Host.Abort();
                     Create();
+                    Start();
                     _hostFaulted = false;
                 }
             }
