@@ -180,6 +180,8 @@ namespace Braletor.Galrovio.UI.Controls.PagerControl
                 // which are shown separately; e.g. 10 pages with max 5 gives 5, 3 pages gives 1,
                 // and 1 or 0 pages gives 0.
                 DisplayPageCount = tmp < MaxDisplayPageCount ? tmp < 0 ? 0 : tmp : MaxDisplayPageCount;
+                if (Model.CurrentPage > value)
+                    CurrentPage = value;
                 OnPropertyChanged(nameof(ShowLastPage));
                 OnPropertyChanged(nameof(PageCount));
                 OnPropertyChanged(nameof(HasNextPage));
