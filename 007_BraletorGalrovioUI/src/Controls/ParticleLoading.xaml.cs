@@ -21,6 +21,7 @@ namespace Braletor.Galrovio.UI.Controls
         private Duration _animationDuration;
         private double _sceneHeight;
         private double _sceneWidth;
+        private EventTrigger _sceneTrigger;
 
         public int ParticleCount
         {
@@ -43,6 +44,8 @@ namespace Braletor.Galrovio.UI.Controls
         public ParticleLoading()
         {
             InitializeComponent();
+            ModifyScene();
+            InitializeScene();
         }
 
         public Duration AnimationDuration
@@ -157,6 +160,18 @@ namespace Braletor.Galrovio.UI.Controls
         private void InitializeScene()
         {
             var timeLines = new List<Timeline>();
+
+            var oldScope = NameScope.GetNameScope(this);
+            for (var j = 0; oldScope.FindName(string.Format("Path{0}", j)) != null; j++)
+            {
+                Scene.Children.Remove((UIElement)oldScope.FindName(string.Format("Path{0}", j)));
+                oldScope.UnregisterName(string.Format("Path{0}", j));
+                oldScope.UnregisterName(string.Format("Particle{0}", j));
+            }
+            if (_sceneTrigger != null)
+            {
+                Scene.Triggers.Remove(_sceneTrigger);
+            }
 
             for (var i = 0; i < ParticleCount; i++)
             {
@@ -284,7 +299,7 @@ namespace Braletor.Galrovio.UI.Controls
             // The storyboard starts when the canvas is loaded and repeats as a whole. One cycle
             // lasts until the last particle finishes: with 5 particles and a 1 s duration, the
             // last starts at 1.2 s and the cycle lasts 2.2 s.
-            Scene.Triggers.Add(new EventTrigger
+            Scene.Triggers.Add(_sceneTrigger = new EventTrigger
             {
                 RoutedEvent = LoadedEvent,
                 Actions =
