@@ -280,12 +280,17 @@ namespace Braletor.Galrovio.UI.Controls
         {
             // With a pick-up modifier, any change to the item collection drops the selection.
             // Without one, the selection is left as it is.
+            base.OnItemsChanged(e);
+
             if (PickUpModifierKey != ModifierKeys.None)
             {
                 UnselectAll();
             }
 
-            Focus();
+            if (IsKeyboardFocusWithin)
+            {
+                Focus();
+            }
         }
 
         protected override void OnPreviewMouseLeftButtonDown(MouseButtonEventArgs e)
@@ -869,7 +874,7 @@ namespace Braletor.Galrovio.UI.Controls
                         DataContext = item.DataContext,
                         Content = item.Content,
                         ContentTemplateSelector = ItemTemplateSelector,
-                        Style = ItemContainerStyleSelector.SelectStyle(item.DataContext, item)
+                        Style = ItemContainerStyleSelector?.SelectStyle(item.DataContext, item) ?? ItemContainerStyle
                     };
 
                     var bounds = item.BoundsRelativeTo(this);
