@@ -234,7 +234,7 @@ namespace Braletor.Galrovio.UI.Controls
         /// </summary>
         protected override void BringIndexIntoView(int index)
         {
-            if (index < 0 || index >= Children.Count)
+            if (index < 0 || index >= (GetItems(this)?.Count ?? 0))
                 return;
 
             var location = GetItemLocation(RenderSize, index);
