@@ -208,10 +208,16 @@ namespace Braletor.Galrovio.UI.DependencyProperties
             // The flag must be raised before Clear and Add, because each of those calls raises
             // SelectionChanged.
             IsUpdatingTarget = true;
-            listBox?.SelectedItems?.Clear();
-            // A null list leaves the ListBox with nothing selected.
-            newSelectedItems?.ForEach(item => listBox?.SelectedItems?.Add(item));
-            IsUpdatingTarget = false;
+            try
+            {
+                listBox?.SelectedItems?.Clear();
+                // A null list leaves the ListBox with nothing selected.
+                newSelectedItems?.ForEach(item => listBox?.SelectedItems?.Add(item));
+            }
+            finally
+            {
+                IsUpdatingTarget = false;
+            }
         }
     }
 }
