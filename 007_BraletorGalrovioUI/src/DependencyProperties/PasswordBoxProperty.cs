@@ -124,8 +124,8 @@ namespace Braletor.Galrovio.UI.DependencyProperties
                 if (window != null)
                 {
                     // These are static handlers on the window, so each monitored box in the same
-                    // window subscribes them again; they act on the first PasswordBox found, not
-                    // on this one.
+                    // window subscribes them again; they act on every PasswordBox found in the
+                    // window, not only on this one.
                     window.KeyUp += Window_KeyUp;
                     window.Activated += Window_Activated;                       
                 }
@@ -211,6 +211,10 @@ namespace Braletor.Galrovio.UI.DependencyProperties
                             return;
                         }
                         var passwordBox = o as PasswordBox;
+                        if (passwordBox.Password == (string) e.NewValue)
+                        {
+                            return;
+                        }
                         // Setting Password raises PasswordChanged, which writes PasswordText back
                         // with the same string; the equal value stops the change callback from
                         // running again.
@@ -412,25 +416,21 @@ namespace Braletor.Galrovio.UI.DependencyProperties
         private static void Window_Activated(object sender, EventArgs e)
         {
             var window = sender as Window;
-            // Only the first PasswordBox in the window's tree is updated, so in a window with
-            // several boxes the others keep a stale IsCapsLocked.
-            var passwordBox = window == null
-                ? null
-                : MahApps.Metro.Specialized.Controls.TreeHelper.FindChildren<PasswordBox>(window, true).FirstOrDefault();
-            if (passwordBox == null)
+            // Every PasswordBox in the window's tree is updated.
+            if (window == null)
             {
                 return;
             }
-            SetIsCapsLocked(passwordBox, CapsLockStatus);
+            foreach (var passwordBox in MahApps.Metro.Specialized.Controls.TreeHelper.FindChildren<PasswordBox>(window, true))
+            {
+                SetIsCapsLocked(passwordBox, CapsLockStatus);
+            }
         }
 
         private static void Window_KeyUp(object sender, KeyEventArgs e)
         {
             var window = sender as Window;
-            var passwordBox = window == null
-                ? null
-                : MahApps.Metro.Specialized.Controls.TreeHelper.FindChildren<PasswordBox>(window, true).FirstOrDefault();
-            if (passwordBox == null)
+            if (window == null)
             {
                 return;
             }
@@ -439,7 +439,10 @@ namespace Braletor.Galrovio.UI.DependencyProperties
             switch (e.Key)
             {
                 case Key.Capital:
-                    SetIsCapsLocked(passwordBox, CapsLockStatus);
+                    foreach (var passwordBox in MahApps.Metro.Specialized.Controls.TreeHelper.FindChildren<PasswordBox>(window, true))
+                    {
+                        SetIsCapsLocked(passwordBox, CapsLockStatus);
+                    }
                     break;
                 default:
                     e.Handled = false;
