@@ -94,8 +94,14 @@ namespace Braletor.Galrovio.UI.DependencyProperties
                                 // error.
                                 throw new ArgumentException("Add a panel container to the textbox");
                             }
+                            var index = p.Children.IndexOf(textBox);
                             p.Children.Remove(textBox);
                             var grid = new Grid();
+                            Grid.SetRow(grid, Grid.GetRow(textBox));
+                            Grid.SetColumn(grid, Grid.GetColumn(textBox));
+                            Grid.SetRowSpan(grid, Grid.GetRowSpan(textBox));
+                            Grid.SetColumnSpan(grid, Grid.GetColumnSpan(textBox));
+                            DockPanel.SetDock(grid, DockPanel.GetDock(textBox));
                             grid.Children.Add(textBox);
 
                             // CanExecute follows the text; RaiseCanExecuteChanged is called on
@@ -120,9 +126,8 @@ namespace Braletor.Galrovio.UI.DependencyProperties
                             IconService.SetIconHeight(clear, 12);
 
                             grid.Children.Add(clear);
-                            // The new Grid is appended at the end of the panel's children, not at
-                            // the box's old index, so order-dependent panels may move the box.
-                            p.Children.Add(grid);
+                            // The new Grid is inserted at the box's old index in the panel's children.
+                            p.Children.Insert(index, grid);
                             textBox.TextChanged += (t, a) =>
                             {
                                 clearCommand.RaiseCanExecuteChanged();
@@ -196,8 +201,8 @@ namespace Braletor.Galrovio.UI.DependencyProperties
 
         public static string GetPromptText(DependencyObject obj)
         {
-            // ToString on the stored value throws if the prompt was set to null.
-            return obj.GetValue(PromptTextProperty).ToString();
+            // The stored value may be null if the prompt was set to null.
+            return (string)obj.GetValue(PromptTextProperty);
         }
 
         public static void SetPromptText(DependencyObject obj, string value)
@@ -242,13 +247,17 @@ namespace Braletor.Galrovio.UI.DependencyProperties
             {
                 return;
             }
-            // Assumes a non-null new command; clearing the binding to null throws here. Each
-            // change adds another KeyUp subscription and CanExecuteChanged handler.
+            // A null new command only removes the KeyUp subscription. Each change adds another
+            // CanExecuteChanged handler.
             var command = (ICommand)e.NewValue;
-            // The parameter is captured once at this point, so a CommandParameter set later is not
-            // used for CanExecute.
-            object parameter = GetCommandParameter(textBox);
-            command.CanExecuteChanged += (o, args) => { textBox.IsEnabled = command.CanExecute(parameter); };
+            textBox.KeyUp -= TextBox_KeyUp;
+            if (command == null)
+            {
+                return;
+            }
+            // The parameter is read again on each CanExecuteChanged, so a CommandParameter set
+            // later is used for CanExecute.
+            command.CanExecuteChanged += (o, args) => { textBox.IsEnabled = command.CanExecute(GetCommandParameter(textBox)); };
             textBox.KeyUp += TextBox_KeyUp;
         }
 
