@@ -44,12 +44,16 @@ namespace Braletor.Galrovio.UI.Services
                     // setting null removes both.
                     if (o is FrameworkElement element)
                     {
-                        // Replacing one command with another keeps the earlier event handlers and
-                        // adds new ones, so the element ends up with duplicate handlers.
+                        // Replacing one command with another detaches the earlier event handlers
+                        // before attaching new ones, so the element holds each handler once.
                         if (e.NewValue != null)
                         {
+                            if (e.OldValue != null)
+                                ((ICommand)e.OldValue).CanExecuteChanged -= Command_CanExecuteChanged;
                             ((ICommand)e.NewValue).CanExecuteChanged += Command_CanExecuteChanged;
+                            element.DragOver -= Element_DragOver;
                             element.DragOver += Element_DragOver;
+                            element.Drop -= Element_Drop;
                             element.Drop += Element_Drop;
                         }
                         else
