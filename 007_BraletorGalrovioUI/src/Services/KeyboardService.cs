@@ -28,6 +28,7 @@ namespace Braletor.Galrovio.UI.Services
                     var command = e.NewValue as ICommand;
                     if (command != null)
                     {
+                        element.KeyUp -= Element_KeyUp;
                         element.KeyUp += Element_KeyUp;
                         return;
                     }
