@@ -22,8 +22,7 @@ namespace Braletor.Galrovio.UI.Services
         }
 
         /// <summary>
-        /// Setting true captures the mouse; setting false does not release a capture already taken,
-        /// so the flag and the real capture state can differ.
+        /// Setting true captures the mouse; setting false releases a capture this element holds.
         /// </summary>
         public static readonly DependencyProperty IsMouseCapturedProperty = DependencyProperty.RegisterAttached("IsMouseCaptured", typeof(bool), typeof(MouseService), new FrameworkPropertyMetadata(false, new PropertyChangedCallback((o, e) =>
         {
@@ -31,6 +30,8 @@ namespace Braletor.Galrovio.UI.Services
             {
                 if (e.NewValue is bool booleanNewValue && booleanNewValue)
                     element.CaptureMouse();
+                else
+                    element.ReleaseMouseCapture();
             }
         })) { BindsTwoWayByDefault = true });
 
