@@ -1,5 +1,7 @@
 using System.Windows;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System;
 using Braletor.Galrovio.UI.Extensions;
 
 namespace Braletor.Galrovio.UI.Services
@@ -115,35 +117,55 @@ namespace Braletor.Galrovio.UI.Services
             {
                 // Window is looked up at load time; without one only the focus-loss hook is added.
                 Window window = Window.GetWindow(element);
-                // Handlers are lambdas, so they are never removed and each Loaded adds another
-                // set.
-                element.LostFocus += (o, a) =>
+                // Handlers are kept so they can be removed when the element is unloaded.
+                RoutedEventHandler lostFocus = (o, a) =>
                 {
                     HidePopup(element);
                 };
-                if (window != null)
+                EventHandler locationChanged = (o, a) =>
                 {
-                    window.LocationChanged += (o, a) =>
-                    {
-                        RelocatePopup(element);
-                    };
-                    window.SizeChanged += (o, a) =>
-                    {
-                        RelocatePopup(element);
-                    };
-                    window.MouseUp += (o, a) =>
+                    RelocatePopup(element);
+                };
+                SizeChangedEventHandler sizeChanged = (o, a) =>
+                {
+                    RelocatePopup(element);
+                };
+                MouseButtonEventHandler mouseUp = (o, a) =>
+                {
+                    HidePopup(element);
+                };
+                EventHandler stateChanged = (o, a) =>
+                {
+                    if (window.WindowState == WindowState.Minimized)
                     {
                         HidePopup(element);
-                    };
-                    window.StateChanged += (o, a) =>
-                    {
-                        if (window.WindowState == WindowState.Minimized)
-                        {
-                            HidePopup(element);
-                        }
-                    };
-                    window.LostKeyboardFocus += (o, a) => HidePopup(element);
+                    }
+                };
+                KeyboardFocusChangedEventHandler lostKeyboardFocus = (o, a) => HidePopup(element);
+                element.LostFocus += lostFocus;
+                if (window != null)
+                {
+                    window.LocationChanged += locationChanged;
+                    window.SizeChanged += sizeChanged;
+                    window.MouseUp += mouseUp;
+                    window.StateChanged += stateChanged;
+                    window.LostKeyboardFocus += lostKeyboardFocus;
                 }
+                RoutedEventHandler unloaded = null;
+                unloaded = (o, a) =>
+                {
+                    element.Unloaded -= unloaded;
+                    element.LostFocus -= lostFocus;
+                    if (window != null)
+                    {
+                        window.LocationChanged -= locationChanged;
+                        window.SizeChanged -= sizeChanged;
+                        window.MouseUp -= mouseUp;
+                        window.StateChanged -= stateChanged;
+                        window.LostKeyboardFocus -= lostKeyboardFocus;
+                    }
+                };
+                element.Unloaded += unloaded;
             }
         }
     }
