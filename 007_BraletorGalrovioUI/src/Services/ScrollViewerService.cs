@@ -81,6 +81,13 @@ namespace Braletor.Galrovio.UI.Services
                     {
                         sv = ssv;
                     }
+                    else if (o is FrameworkElement pending && !pending.IsLoaded)
+                    {
+                        // The parent ScrollViewer is searched again once the element is loaded.
+                        pending.Loaded -= Element_Loaded_ToMousePosition;
+                        pending.Loaded += Element_Loaded_ToMousePosition;
+                        return;
+                    }
 
                     if (sv is null) return;
 
@@ -211,6 +218,23 @@ namespace Braletor.Galrovio.UI.Services
             {
                 SetLoadMoreCommand(vs.First(), GetLoadMoreCommand(element));
             }
+        }
+
+        //元素加载后查找父级ScrollViewer
+        private static void Element_Loaded_ToMousePosition(object sender, RoutedEventArgs e)
+        {
+            if (!(sender is FrameworkElement element)) return;
+            element.Loaded -= Element_Loaded_ToMousePosition;
+            if (!GetScrollToMousePosition(element)) return;
+            if (!(element.FindParent<ScrollViewer>() is ScrollViewer sv)) return;
+            sv.PreviewMouseDown -= Viewer_PreviewMouseLeftButtonDown;
+            sv.PreviewMouseUp -= Viewer_PreviewMouseLeftButtonUp;
+            sv.PreviewMouseMove -= Viewer_PreviewMouseMove;
+            sv.ScrollChanged -= Viewer_ScrollChanged_ToMousePosition;
+            sv.PreviewMouseDown += Viewer_PreviewMouseLeftButtonDown;
+            sv.PreviewMouseUp += Viewer_PreviewMouseLeftButtonUp;
+            sv.PreviewMouseMove += Viewer_PreviewMouseMove;
+            sv.ScrollChanged += Viewer_ScrollChanged_ToMousePosition;
         }
 
         //左键按下更新标记
