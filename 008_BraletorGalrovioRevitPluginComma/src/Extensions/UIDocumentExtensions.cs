@@ -35,12 +35,15 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Extensions
         {
             var document = uiDocument.Document;
             // Without settings, the element's current overrides in the active view are extended
-            // with 50% surface transparency, blue fill and lines, and the fill pattern with id 3.
+            // with 50% surface transparency, blue fill and lines, and the document's solid fill pattern.
             settings = settings ?? document.ActiveView
                            .GetElementOverrides(element.Id)
                            .SetSurfaceTransparency(50)
                            .SetProjectionFillColor(new Color(0, 0, 255))
-                           .SetProjectionFillPatternId(new ElementId(3))
+                           .SetProjectionFillPatternId(new FilteredElementCollector(document)
+                               .OfClass(typeof(FillPatternElement))
+                               .Cast<FillPatternElement>()
+                               .FirstOrDefault(p => p.GetFillPattern().IsSolidFill)?.Id ?? ElementId.InvalidElementId)
                            .SetProjectionLineColor(new Color(0, 0, 255));
             element.SetOverrides(settings);
             uiDocument.RefreshActiveView();
