@@ -168,7 +168,8 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.OpeningDatas
     /// <inheritdoc />
     protected override double GetEnclosureWidth()
     {
-      var result = LeftRightBoundingPoints.Item1.DistanceTo(LeftRightBoundingPoints.Item2);
+      var result = new XYZ(LeftRightBoundingPoints.Item1.X, LeftRightBoundingPoints.Item1.Y, 0).DistanceTo(
+        new XYZ(LeftRightBoundingPoints.Item2.X, LeftRightBoundingPoints.Item2.Y, 0));
       return result;
     }
 
