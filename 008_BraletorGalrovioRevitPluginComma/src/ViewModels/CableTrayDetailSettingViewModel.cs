@@ -77,10 +77,10 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int CableTrayOpeningAutoSizeMargin
         {
-            // The int cast truncates toward zero. A stored margin that converts to 4.9999 mm shows
-            // as 4, and typing 4 back stores exactly 4 mm, so a round trip through the UI can
-            // shift the value by less than 1 mm.
-            get { return (int) Config.GetOptions().CableTrayOpeningSettings.AutoSizeMargin.InternalToMillimeter(); }
+            // The value is rounded to the nearest whole millimetre. A stored margin that converts to
+            // 4.9999 mm shows as 5, and typing 5 back stores exactly 5 mm, so a round trip through
+            // the UI can shift the value by less than 1 mm.
+            get { return (int) Math.Round(Config.GetOptions().CableTrayOpeningSettings.AutoSizeMargin.InternalToMillimeter()); }
             set
             {
                 // The UI works in whole millimetres, and the options keep internal units. All four
@@ -124,8 +124,8 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int CableTrayOpeningFixDiameter
         {
-            // Truncated to whole millimetres in the same way as the margin.
-            get { return (int) Config.GetOptions().CableTrayOpeningSettings.FixedOpeningDiameter.InternalToMillimeter(); }
+            // Rounded to whole millimetres in the same way as the margin.
+            get { return (int) Math.Round(Config.GetOptions().CableTrayOpeningSettings.FixedOpeningDiameter.InternalToMillimeter()); }
             set
             {
                 Config.GetOptions().CableTrayOpeningSettings.FixedOpeningDiameter = ((double) value).MillimeterToInternal();
@@ -162,7 +162,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int CableTrayOpeningFixHeight
         {
-            get { return (int) Config.GetOptions().CableTrayOpeningSettings.FixedOpeningHeight.InternalToMillimeter(); }
+            get { return (int) Math.Round(Config.GetOptions().CableTrayOpeningSettings.FixedOpeningHeight.InternalToMillimeter()); }
             set
             {
                 Config.GetOptions().CableTrayOpeningSettings.FixedOpeningHeight = ((double) value).MillimeterToInternal();
@@ -198,7 +198,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int CableTrayOpeningFixWidth
         {
-            get { return (int) Config.GetOptions().CableTrayOpeningSettings.FixedOpeningWidth.InternalToMillimeter(); }
+            get { return (int) Math.Round(Config.GetOptions().CableTrayOpeningSettings.FixedOpeningWidth.InternalToMillimeter()); }
             set
             {
                 Config.GetOptions().CableTrayOpeningSettings.FixedOpeningWidth = ((double) value).MillimeterToInternal();
