@@ -68,9 +68,10 @@ namespace Braletor.Galrovio.UI.FileSystem
 
 			foreach( object item in itemsControl.Items )
 			{
-				// Only entries of Items that are themselves ItemsControl are descended into. Plain
-				// data objects there are skipped.
-				if( item is ItemsControl childControl )
+				// Entries of Items that are themselves ItemsControl are descended into. For plain
+				// data objects, their generated container is used; ungenerated ones are skipped.
+				ItemsControl childControl = item as ItemsControl ?? itemsControl.ItemContainerGenerator.ContainerFromItem( item ) as ItemsControl;
+				if( childControl != null )
 				{
 					if( FindItem( childControl, targetDirectory ) is TreeViewItem treeViewItemInChildControl )
 					{
