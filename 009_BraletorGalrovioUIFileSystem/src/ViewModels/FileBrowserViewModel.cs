@@ -138,6 +138,7 @@ namespace Braletor.Galrovio.UI.FileSystem.ViewModels
                 }
                 catch (Exception ex)
                 {
+                    Page--;
                     Error(ex);
                     ViewService.NotifyError("加载更多数据失败");
                 }
@@ -413,6 +414,9 @@ namespace Braletor.Galrovio.UI.FileSystem.ViewModels
         {
             try
             {
+                // RunWithLoading only logs a failure, so a page that was not appended is told to
+                // the caller after it.
+                var loaded = false;
                 await RunWithLoading(async () =>
                 {
                     if (!addition)
@@ -457,11 +461,17 @@ namespace Braletor.Galrovio.UI.FileSystem.ViewModels
                         HasItems = Items.Any();
 
                         RaiseCanExecuteChanged(NextPageCommand);
+                        loaded = true;
                     }
                 });
+                if (addition && !loaded)
+                {
+                    throw new InvalidOperationException("The next page was not loaded.");
+                }
             }
             catch (Exception ex)
             {
+                if (addition) throw;
                 Error(ex);
             }
         }
