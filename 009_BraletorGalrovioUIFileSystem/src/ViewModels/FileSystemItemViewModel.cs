@@ -182,14 +182,21 @@ namespace Braletor.Galrovio.UI.FileSystem.ViewModels
         }
 
         /// <summary>
-        /// async void: exceptions from GetOperations are not caught here, and overlapping calls can
+        /// async void: exceptions from GetOperations are caught and logged here, and overlapping calls can
         /// finish out of order, so the last one to complete sets TagOperations.
         /// </summary>
         private async void RefreshTagOperations()
         {
-            TagOperations = TagOperationService == null
-                ? null
-                : await TagOperationService.GetOperations(Context);
+            try
+            {
+                TagOperations = TagOperationService == null
+                    ? null
+                    : await TagOperationService.GetOperations(Context);
+            }
+            catch (Exception ex)
+            {
+                Error(ex);
+            }
         }
 
         /// <summary>
