@@ -112,7 +112,9 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
             set
             {
                 double number;
-                if (double.TryParse(value, out number))
+                if (double.TryParse(value, System.Globalization.NumberStyles.Float,
+                        System.Globalization.CultureInfo.InvariantCulture, out number)
+                    || double.TryParse(value, out number))
                 {
                     CustomAngle = number;
                 }
@@ -225,7 +227,9 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
                 // Zero is refused because a zero offset cannot carry the direction, and Refresh
                 // would read it as up. A refused or unparsable entry re-notifies, so the box shows
                 // the last valid value again.
-                if (double.TryParse(value, out number) && !number.IsEqualTo(0))
+                if ((double.TryParse(value, System.Globalization.NumberStyles.Float,
+                        System.Globalization.CultureInfo.InvariantCulture, out number)
+                    || double.TryParse(value, out number)) && !number.IsEqualTo(0))
                 {
                     RollingOffsetAbs = SystemMath.Abs(number);
                 }
