@@ -104,7 +104,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Views
                 // The text is checked as it would look after insertion, so a keystroke is rejected
                 // if it would make an unparsable value or one not above zero; a lone "-" or "." is
                 // therefore also blocked.
-                if (!double.TryParse(srcString.Insert(textBox.SelectionStart, ins), out double newVal) ||
+                if (!double.TryParse(srcString.Insert(textBox.SelectionStart, ins), NumberStyles.Float, CultureInfo.InvariantCulture, out double newVal) ||
                     newVal <= 0)
                 {
                     e.Handled = true;
@@ -214,7 +214,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Views
                 string srcString = textBox.Text;
                 string ins = e.Text;
                 // Unlike the diameter column, zero is accepted here, so a slope of 0 can be typed.
-                if (!double.TryParse(srcString.Insert(textBox.SelectionStart, ins), out double newVal) ||
+                if (!double.TryParse(srcString.Insert(textBox.SelectionStart, ins), NumberStyles.Float, CultureInfo.InvariantCulture, out double newVal) ||
                     newVal < 0)
                 {
                     e.Handled = true;
@@ -244,7 +244,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Views
             if (diameterBoxInEditing == null)
                 return;
             // Unparsable text or a zero diameter discards the edit and keeps the previous value.
-            if (!double.TryParse(diameterBoxInEditing.Text, out double newDiameterVal) ||
+            if (!double.TryParse(diameterBoxInEditing.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double newDiameterVal) ||
                 newDiameterVal.IsEqualTo(0))
             {
                 CovariantSlopesDataGrid.CancelEdit();
@@ -292,7 +292,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Views
         private void ValidateSlopeColumnEditing(TextBox textBox)
         {
             // Unparsable slope text discards the edit and keeps the previous value.
-            if (!double.TryParse(textBox.Text, out double newSlopeVal))
+            if (!double.TryParse(textBox.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double newSlopeVal))
             {
                 CovariantSlopesDataGrid.CancelEdit();
                 return;
