@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Braletor.Galrovio.Revit.Extensions;
 using Braletor.Galrovio.Revit.Plugin.Commands.Enums;
@@ -48,9 +49,9 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int ClusterOpeningAutoSizeMargin
         {
-            // The int cast truncates toward zero: a stored margin that converts to 9.9999 mm shows
-            // as 9.
-            get { return (int) Config.GetOptions().ClusterOpeningSettings.AutoSizeMargin.InternalToMillimeter(); }
+            // Rounded to the nearest whole millimetre: a stored margin that converts to 9.9999 mm
+            // shows as 10.
+            get { return (int) Math.Round(Config.GetOptions().ClusterOpeningSettings.AutoSizeMargin.InternalToMillimeter()); }
             set
             {
                 // Whole millimetres from the UI are converted to internal units before storing.
@@ -90,7 +91,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int ClusterOpeningFixDiameter
         {
-            get { return (int) Config.GetOptions().ClusterOpeningSettings.FixedOpeningDiameter.InternalToMillimeter(); }
+            get { return (int) Math.Round(Config.GetOptions().ClusterOpeningSettings.FixedOpeningDiameter.InternalToMillimeter()); }
             set
             {
                 Config.GetOptions().ClusterOpeningSettings.FixedOpeningDiameter = ((double) value).MillimeterToInternal();
@@ -125,7 +126,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int ClusterOpeningFixHeight
         {
-            get { return (int) Config.GetOptions().ClusterOpeningSettings.FixedOpeningHeight.InternalToMillimeter(); }
+            get { return (int) Math.Round(Config.GetOptions().ClusterOpeningSettings.FixedOpeningHeight.InternalToMillimeter()); }
             set
             {
                 Config.GetOptions().ClusterOpeningSettings.FixedOpeningHeight = ((double) value).MillimeterToInternal();
@@ -160,7 +161,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int ClusterOpeningFixWidth
         {
-            get { return (int) Config.GetOptions().ClusterOpeningSettings.FixedOpeningWidth.InternalToMillimeter(); }
+            get { return (int) Math.Round(Config.GetOptions().ClusterOpeningSettings.FixedOpeningWidth.InternalToMillimeter()); }
             set
             {
                 Config.GetOptions().ClusterOpeningSettings.FixedOpeningWidth = ((double) value).MillimeterToInternal();

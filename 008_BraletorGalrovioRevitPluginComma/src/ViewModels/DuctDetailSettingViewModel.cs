@@ -86,9 +86,9 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int DuctOpeningAutoSizeMargin
         {
-            // Converts internal units to millimetres, and the cast drops any fraction toward zero.
-            // A stored margin of 50.6 mm reads as 50, and writing it back stores 50.
-            get { return (int)Config.GetOptions().DuctOpeningSettings.AutoSizeMargin.InternalToMillimeter(); }
+            // Converts internal units to millimetres, rounded to the nearest whole millimetre.
+            // A stored margin of 50.6 mm reads as 51, and writing it back stores 51.
+            get { return (int)Math.Round(Config.GetOptions().DuctOpeningSettings.AutoSizeMargin.InternalToMillimeter()); }
             set
             {
                 // Only whole millimetres can be set, because the int value is widened to double
@@ -133,9 +133,9 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int DuctOpeningFixDiameter
         {
-            // Diameter for fixed-size circle openings, in whole millimetres, truncated as for the
+            // Diameter for fixed-size circle openings, in whole millimetres, rounded as for the
             // margin.
-            get { return (int)Config.GetOptions().DuctOpeningSettings.FixedOpeningDiameter.InternalToMillimeter(); }
+            get { return (int)Math.Round(Config.GetOptions().DuctOpeningSettings.FixedOpeningDiameter.InternalToMillimeter()); }
             set
             {
                 Config.GetOptions().DuctOpeningSettings.FixedOpeningDiameter = ((double)value).MillimeterToInternal();
@@ -171,9 +171,9 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int DuctOpeningFixHeight
         {
-            // Height for fixed-size non-circle openings, in whole millimetres, truncated as for
+            // Height for fixed-size non-circle openings, in whole millimetres, rounded as for
             // the margin.
-            get { return (int)Config.GetOptions().DuctOpeningSettings.FixedOpeningHeight.InternalToMillimeter(); }
+            get { return (int)Math.Round(Config.GetOptions().DuctOpeningSettings.FixedOpeningHeight.InternalToMillimeter()); }
             set
             {
                 Config.GetOptions().DuctOpeningSettings.FixedOpeningHeight = ((double)value).MillimeterToInternal();
@@ -209,9 +209,9 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int DuctOpeningFixWidth
         {
-            // Width for fixed-size non-circle openings, in whole millimetres, truncated as for the
+            // Width for fixed-size non-circle openings, in whole millimetres, rounded as for the
             // margin.
-            get { return (int)Config.GetOptions().DuctOpeningSettings.FixedOpeningWidth.InternalToMillimeter(); }
+            get { return (int)Math.Round(Config.GetOptions().DuctOpeningSettings.FixedOpeningWidth.InternalToMillimeter()); }
             set
             {
                 Config.GetOptions().DuctOpeningSettings.FixedOpeningWidth = ((double)value).MillimeterToInternal();

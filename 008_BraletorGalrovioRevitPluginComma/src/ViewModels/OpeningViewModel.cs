@@ -88,12 +88,12 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         }
 
         /// <summary>
-        /// Held in Revit internal units but shown in whole millimetres. The cast truncates, so a
-        /// stored 49.9 mm reads back as 49.
+        /// Held in Revit internal units but shown in whole millimetres, rounded, so a stored
+        /// 49.9 mm reads back as 50.
         /// </summary>
         public int AutoSizeRoundingResolution
         {
-            get { return (int)Config.GetOptions().GeneralOpeningSettings.AutoSizeRoundingResolution.InternalToMillimeter(); }
+            get { return (int)Math.Round(Config.GetOptions().GeneralOpeningSettings.AutoSizeRoundingResolution.InternalToMillimeter()); }
             set
             {
                 Config.GetOptions().GeneralOpeningSettings.AutoSizeRoundingResolution = ((double)value).MillimeterToInternal();

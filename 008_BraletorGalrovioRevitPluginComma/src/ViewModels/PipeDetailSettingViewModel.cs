@@ -127,9 +127,9 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
 
         public int PipeOpeningAutoSizeMargin
         {
-            // Reading truncates the millimetre value, so a stored 12.7 mm shows as 12. Writing
-            // that back stores exactly 12 mm.
-            get => (int)Config.GetOptions().PipeOpeningSettings.AutoSizeMargin.InternalToMillimeter();
+            // Reading rounds the millimetre value, so a stored 12.7 mm shows as 13. Writing
+            // that back stores exactly 13 mm.
+            get => (int)Math.Round(Config.GetOptions().PipeOpeningSettings.AutoSizeMargin.InternalToMillimeter());
             set
             {
                 Config.GetOptions().PipeOpeningSettings.AutoSizeMargin = ((double)value).MillimeterToInternal();
@@ -165,7 +165,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
         /// </summary>
         public int PipeOpeningFixDiameter
         {
-            get => (int)Config.GetOptions().PipeOpeningSettings.FixedOpeningDiameter.InternalToMillimeter();
+            get => (int)Math.Round(Config.GetOptions().PipeOpeningSettings.FixedOpeningDiameter.InternalToMillimeter());
             set
             {
                 Config.GetOptions().PipeOpeningSettings.FixedOpeningDiameter = ((double)value).MillimeterToInternal();
@@ -197,7 +197,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
 
         public int PipeOpeningFixHeight
         {
-            get => (int)Config.GetOptions().PipeOpeningSettings.FixedOpeningHeight.InternalToMillimeter();
+            get => (int)Math.Round(Config.GetOptions().PipeOpeningSettings.FixedOpeningHeight.InternalToMillimeter());
             set
             {
                 Config.GetOptions().PipeOpeningSettings.FixedOpeningHeight = ((double)value).MillimeterToInternal();
@@ -227,7 +227,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.ViewModels
 
         public int PipeOpeningFixWidth
         {
-            get => (int)Config.GetOptions().PipeOpeningSettings.FixedOpeningWidth.InternalToMillimeter();
+            get => (int)Math.Round(Config.GetOptions().PipeOpeningSettings.FixedOpeningWidth.InternalToMillimeter());
             set
             {
                 Config.GetOptions().PipeOpeningSettings.FixedOpeningWidth = ((double)value).MillimeterToInternal();
