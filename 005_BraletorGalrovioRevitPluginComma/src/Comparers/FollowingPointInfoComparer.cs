@@ -32,11 +32,9 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Comparers
 
         public int GetHashCode(FollowingPointInfo obj)
         {
-            // The hash is built from the exact coordinates of both points plus both wrappers' hash
-            // codes.
-            return ($"({obj.PointOnBeamLine.X},{obj.PointOnBeamLine.Y},{obj.PointOnBeamLine.Z})," +
-                $"({obj.PointOnPlateFace.X},{obj.PointOnPlateFace.Y},{obj.PointOnPlateFace.Z})," +
-                $"{obj.BeamLineWrapper.GetHashCode()},{obj.PlateFaceWrapper.GetHashCode()}")
+            // The points are compared within a tolerance, so only both wrappers' hash codes make
+            // the hash.
+            return $"{obj.BeamLineWrapper.GetHashCode()},{obj.PlateFaceWrapper.GetHashCode()}"
                 .GetHashCode();
         }
     }
