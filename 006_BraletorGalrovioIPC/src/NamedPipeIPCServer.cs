@@ -123,6 +123,7 @@ namespace Braletor.Galrovio.IPC
                     _channelListenerFaulted = true;
                     Host.Abort();
                     Create();
+                    Start();
                     _channelListenerFaulted = false;
                 }
             }
