@@ -252,25 +252,39 @@ namespace Braletor.Galrovio.UI.FileSystem.ViewModels
 
         private async void RefreshBarActiveOperations()
         {
-            if (FileSystem != null)
+            try
             {
-                BarActiveOperations = BarActiveOperationService == null
-                    ? null
-                    : (await BarActiveOperationService.GetOperations(this))?.Select(SetContext)
-                        .ToArray();
+                if (FileSystem != null)
+                {
+                    BarActiveOperations = BarActiveOperationService == null
+                        ? null
+                        : (await BarActiveOperationService.GetOperations(this))?.Select(SetContext)
+                            .ToArray();
+                }
+            }
+            catch (Exception ex)
+            {
+                Error(ex);
             }
         }
 
         private async void RefreshBarFixedOperations()
         {
-            // The fixed bar operations are fetched once. After a non-null result they are never
-            // reloaded here, not even on RefreshRequired.
-            if (FileSystem != null && BarFixedOperations == null)
+            try
             {
-                BarFixedOperations = BarFixedOperationService == null
-                    ? null
-                    : (await BarFixedOperationService.GetOperations(this))?.Select(SetContext)
-                        .ToArray();
+                // The fixed bar operations are fetched once. After a non-null result they are never
+                // reloaded here, not even on RefreshRequired.
+                if (FileSystem != null && BarFixedOperations == null)
+                {
+                    BarFixedOperations = BarFixedOperationService == null
+                        ? null
+                        : (await BarFixedOperationService.GetOperations(this))?.Select(SetContext)
+                            .ToArray();
+                }
+            }
+            catch (Exception ex)
+            {
+                Error(ex);
             }
         }
 
@@ -346,23 +360,37 @@ namespace Braletor.Galrovio.UI.FileSystem.ViewModels
 
         private async void RefreshContextMenuOperations()
         {
-            if (FileSystem != null)
+            try
             {
-                ContextMenuOperations = ContextMenuOperationService == null
-                    ? null
-                    : (await ContextMenuOperationService.GetOperations(this))?.Select(SetContext)
-                        .ToArray();
+                if (FileSystem != null)
+                {
+                    ContextMenuOperations = ContextMenuOperationService == null
+                        ? null
+                        : (await ContextMenuOperationService.GetOperations(this))?.Select(SetContext)
+                            .ToArray();
+                }
+            }
+            catch (Exception ex)
+            {
+                Error(ex);
             }
         }
 
         private async void RefreshFileDefaultOperations()
         {
-            if (FileSystem != null)
+            try
             {
-                FileDefaultOperation = FileDefaultOperationService == null
-                    ? null
-                    : (await FileDefaultOperationService.GetOperations(this))?.Select(SetContext)
-                        .FirstOrDefault();
+                if (FileSystem != null)
+                {
+                    FileDefaultOperation = FileDefaultOperationService == null
+                        ? null
+                        : (await FileDefaultOperationService.GetOperations(this))?.Select(SetContext)
+                            .FirstOrDefault();
+                }
+            }
+            catch (Exception ex)
+            {
+                Error(ex);
             }
         }
 
@@ -374,13 +402,20 @@ namespace Braletor.Galrovio.UI.FileSystem.ViewModels
 
         private async void RefreshItemListOperations()
         {
-            if (FileSystem != null)
+            try
             {
-                ItemListOperations = ItemListOperationService == null
-                    ? null
-                    : (await ItemListOperationService.GetOperations(this))
-                        ?.Select(SetContext).Select(op => new OperationItemViewModel(new OperationItem(op), this))
-                        .ToArray();
+                if (FileSystem != null)
+                {
+                    ItemListOperations = ItemListOperationService == null
+                        ? null
+                        : (await ItemListOperationService.GetOperations(this))
+                            ?.Select(SetContext).Select(op => new OperationItemViewModel(new OperationItem(op), this))
+                            .ToArray();
+                }
+            }
+            catch (Exception ex)
+            {
+                Error(ex);
             }
         }
 
@@ -478,12 +513,19 @@ namespace Braletor.Galrovio.UI.FileSystem.ViewModels
 
         private async void RefreshNavigationOperations()
         {
-            if (FileSystem != null)
+            try
             {
-                NavigationOperations = NavigationOperationService == null
-                    ? null
-                    : (await NavigationOperationService.GetOperations(this))?.Select(SetContext)
-                        .ToArray();
+                if (FileSystem != null)
+                {
+                    NavigationOperations = NavigationOperationService == null
+                        ? null
+                        : (await NavigationOperationService.GetOperations(this))?.Select(SetContext)
+                            .ToArray();
+                }
+            }
+            catch (Exception ex)
+            {
+                Error(ex);
             }
         }
 
