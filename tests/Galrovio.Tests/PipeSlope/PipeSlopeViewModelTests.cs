@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Runtime.Serialization.Json;
 using System.Text;
+using System.Threading;
 using Braletor.Galrovio.Revit.Plugin.Commands.Commands;
 using Braletor.Galrovio.Revit.Plugin.Commands.Options;
 using Braletor.Galrovio.Revit.Plugin.Commands.SlopeValueProviders;
@@ -26,6 +28,19 @@ namespace Galrovio.Tests.PipeSlope
 
             Assert.True(viewModel.IsUniformSlopeSelected);
             Assert.Equal(1, config.Options.PipeSlopeValueProvider.GetSlope(pipe, config.Options.SlopeDirection));
+
+            // The box shows the slope with a dot; a decimal-comma culture reads it back the same.
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                viewModel.UniformSlopeValueText = "0.5";
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(0.5, config.Options.PipeSlopeValueProvider.GetSlope(pipe, config.Options.SlopeDirection), 9);
 
             viewModel.IsCovariantSlopesSelected = true;
             viewModel.CurrentGroupIndex = 1;

@@ -49,6 +49,12 @@ namespace Galrovio.Tests.UI
             pager.CurrentPage = 0;
             Assert.Equal(1, pager.CurrentPage);
             Assert.False(pager.HasPrevPage);
+
+            // Fewer items take the current page back to the new last page.
+            pager.CurrentPage = 8;
+            pager.ItemsCount = 61;
+            Assert.Equal(3, pager.CurrentPage);
+            Assert.False(pager.HasNextPage);
         }
 
         [Fact]
