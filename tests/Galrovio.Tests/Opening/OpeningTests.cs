@@ -202,6 +202,19 @@ namespace Galrovio.Tests.Opening
         }
 
         [Fact]
+        public void TwoPipesAtDifferentHeightsAsCluster_GiveTheirSpreadAcrossTheWallAsWidth()
+        {
+            _uiDocument.Selection.AddPick(NewPipe(_document, new XYZ(-5, 0, 3), new XYZ(5, 0, 3), 100));
+            _uiDocument.Selection.AddPick(NewPipe(_document, new XYZ(-5, 1, 4), new XYZ(5, 1, 4), 100));
+            _uiDocument.Selection.AddPick(_wall);
+
+            Assert.Equal(OpeningSelectionResults.Proceed, RunJob(new OpeningCommandContext(new OpeningCommandOptions { OpeningAsCluster = true })));
+
+            var opening = Assert.Single(Openings());
+            Assert.Equal(1 + (100 + 2 * 50) * Mm, Length(opening, "宽度"), 9);
+        }
+
+        [Fact]
         public void RoundedSizes_KeepAnExactMultipleAndRoundUpTheRest()
         {
             // With 尺寸取整 at 10 mm: 80 mm + 2 x 50 mm is 180 mm already; 105 mm + 2 x 50 mm is 205 mm.
