@@ -1,4 +1,4 @@
-// Stand-in for MahApps.Metro.Specialized.Controls.TreeHelper (package not served here): the three tree walks 007 calls.
+// Stand-in for MahApps.Metro.Specialized.Controls.TreeHelper (package not served here): the three tree walks Galrovio.ViewBase calls.
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
