@@ -179,8 +179,8 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Processors
                                     curvesToReconnect.AddGroup(
                                     bridgeOwingCurves.FirstOrDefault(),
                                     bridgeOwingCurves.Skip(1).FirstOrDefault(), 0);
-                                    var defferAngle = bridge.GetBaseCurve<Line>().Direction;
-                                    curvesToReconnect.Angle = Math.Abs(Math.PI / 2 - defferAngle.AngleTo(XYZ.BasisZ));
+                                    var bridgeVector = bridge.GetBaseCurve<Line>().Direction;
+                                    curvesToReconnect.Angle = Math.Abs(Math.PI / 2 - bridgeVector.AngleTo(XYZ.BasisZ));
                                     bridgeRecorded = true;
                                     var crossInstances = new List<FamilyInstance>();
 

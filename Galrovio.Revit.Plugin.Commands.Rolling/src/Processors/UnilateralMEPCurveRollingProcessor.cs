@@ -133,7 +133,7 @@ namespace Braletor.Galrovio.Revit.Plugin.Commands.Processors
                                     // Angle of the branch to the horizontal plane: pi/2 minus its
                                     // angle to Z, so a vertical branch gives 0 and a level one
                                     // gives pi/2.
-                                    curvesToReconnect.Angle =Math.Abs((1.57079632679489662- bridgeVector.AngleTo(XYZ.BasisZ)));
+                                    curvesToReconnect.Angle =Math.Abs((Math.PI / 2 - bridgeVector.AngleTo(XYZ.BasisZ)));
                                     bridgeRecorded = true;
                                     var anotherBridgeInstances = new List<FamilyInstance>();
                                     GetConnectedInstances(bridge, anotherConnector?.Origin,
