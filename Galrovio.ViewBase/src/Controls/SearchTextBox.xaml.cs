@@ -44,14 +44,13 @@ namespace Braletor.Galrovio.UI.Controls
                                                    Text = string.Empty;
                                                    // OnClearCommand, when set, runs in place of Command
                                                    // and gets OnClearCommandParameter. Otherwise
-                                                   // Command runs with null rather than
-                                                   // CommandParameter.
+                                                   // Command runs with CommandParameter.
                                                    if (OnClearCommand != null)
                                                    {
                                                        OnClearCommand?.Execute(OnClearCommandParameter);
                                                        return;
                                                    }
-                                                   Command?.Execute(null);
+                                                   Command?.Execute(CommandParameter);
 
                                                }));
             }
