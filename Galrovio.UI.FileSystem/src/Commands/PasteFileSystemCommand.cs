@@ -45,9 +45,8 @@ namespace Braletor.Galrovio.UI.FileSystem.Commands
                 {
                     var directory = context.GetCurrentDirectory();
                     var selectedItems = context.GetSelectedItems();
-                    // Unlike CanExecute, this takes the first selected directory even when several
-                    // items are selected.
-                    if (selectedItems.FirstOrDefault() is DirectoryItem selectedDirectory)
+                    // As in CanExecute, only a single selected directory is the target.
+                    if (selectedItems is {Length: 1} && selectedItems.FirstOrDefault() is DirectoryItem selectedDirectory)
                     {
                         directory = selectedDirectory;
                     }
@@ -106,6 +105,11 @@ namespace Braletor.Galrovio.UI.FileSystem.Commands
                                     // Only the items actually moved are added to the list, not the
                                     // skipped ones.
                                     context.AddItems(items);
+                                }
+                                else
+                                {
+                                    // Items cut from the current directory leave its listing.
+                                    context.RemoveItems(items);
                                 }
                                 context.SetCutItems(null);
                                 SetExecutionData(executionId,
